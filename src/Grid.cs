@@ -1,9 +1,6 @@
 using System;
 using System.Linq;
 using Innovation;
-using InnovationEngine.Components.Collisions;
-using InnovationEngine.Components;
-using InnovationEngine.Components.Text;
 using InnovationEngine.Components.Objects2D;
 using InnovationEngine.Framework.Utilities;
 using Microsoft.Xna.Framework;
@@ -12,7 +9,6 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Content;
 using TestOverheadGame.Misc;
 using Microsoft.Xna.Framework.Audio;
-using InnovationEngine.Components.Sounds;
 
 
 namespace TestOverheadGame

@@ -9,7 +9,6 @@ namespace TestOverheadGame
     using System.Collections.Concurrent;
     using TestOverheadGame.Misc;
     using TestOverheadGame.Entities.Enemies;
-    using InnovationEngine.Framework;
     using InnovationEngine.Framework.GameScreens;
     using InnovationEngine.Components.Objects2D;
 

@@ -5,9 +5,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.GamerServices;
-using InnovationEngine.Screens;
 using TestOverheadGame.Screens;
-using InnovationEngine;
 using InnovationEngine.Framework.Utilities;
 using Innovation;
 

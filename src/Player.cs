@@ -4,11 +4,7 @@ using SpriteSheetRuntime;
 using InnovationEngine.Components.Objects2D;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
-using InnovationEngine;
-using InnovationEngine.Interfaces;
-using InnovationEngine.Components.Objects2D.Physics;
 using Microsoft.Xna.Framework.Input;
-using InnovationEngine.Screens;
 using Innovation;
 
 namespace TestOverheadGame

@@ -1,5 +1,4 @@
 using InnovationEngine.Components.Objects2D;
-using InnovationEngine.Framework.Components.Objects2D.Graphics;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using System;

@@ -1,16 +1,12 @@
 using System.Linq;
 using InnovationEngine.Framework.GameScreens;
-using InnovationEngine.Extensions;
 using InnovationEngine.Components.Objects2D;
-using InnovationEngine.Framework.GameScreens.PerPixelCollisions;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Audio;
-using InnovationEngine.Screens;
-using InnovationEngine.Components.Objects2D.Physics;
 using Innovation;
 using TestOverheadGame.Misc;
 

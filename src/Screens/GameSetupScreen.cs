@@ -12,7 +12,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Media;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.GamerServices;
-using                InnovationEngine;
 #endregion
 //*** GameSetupScreen.cs
 //The GameSetupScreen class defines a screen to determine what GameMode and 

@@ -2,7 +2,6 @@ using System.Linq;
 using InnovationEngine.Framework.GameScreens;
 using InnovationEngine.Components.Objects2D;
 using Innovation;
-using InnovationEngine.Components.Sounds;
 using InnovationEngine.Framework.Utilities;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using InnovationEngine.Framework.GameScreens;
-using InnovationEngine.Extensions;
 
 using InnovationEngine.Components.Objects2D;
 
@@ -12,9 +11,6 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Audio;
-using InnovationEngine.Screens;
-using InnovationEngine.Components.Objects2D.Physics;
-using InnovationEngine.Actions;
 using Innovation;
 using TestOverheadGame.Misc;
 

@@ -10,7 +10,6 @@ using TestOverheadGame.Misc;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Media;
 using Microsoft.Xna.Framework.Input;
-using                InnovationEngine;
 #endregion
 //*** OptionsScreen.cs
 //The OptionsScreen class defines a screen to determine how the user would like to customize

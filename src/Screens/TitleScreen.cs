@@ -9,7 +9,6 @@ namespace TestOverheadGame.Screens
     using Microsoft.Xna.Framework.Input;
     using Microsoft.Xna.Framework.Media;
     using TestOverheadGame.Misc;
-    using InnovationEngine.Framework;
     using InnovationEngine.Framework.Utilities;
     using InnovationEngine.Components.Objects2D;
     using InnovationEngine.Framework.GameScreens;

@@ -1,11 +1,9 @@
 using System;
 using System.Linq;
-using InnovationEngine.Components.Collisions;
 using Microsoft.Xna.Framework;
 using Innovation;
 using InnovationEngine.Framework.Utilities;
 using InnovationEngine.Components.Objects2D;
-using Innovation.Components.Sounds;
 using TestOverheadGame.Misc;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;

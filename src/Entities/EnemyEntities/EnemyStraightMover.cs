@@ -8,7 +8,6 @@ namespace TestOverheadGame.Entities.EnemyEntities
     using Microsoft.Xna.Framework.Graphics;
     using TestOverheadGame.Misc;
     using TestOverheadGame.Entities.Enemies;
-    using InnovationEngine.Framework;
     using InnovationEngine.Framework.Utilities;
     using InnovationEngine.Components.Objects2D;
 
