@@ -115,7 +115,7 @@ namespace Microsoft.Xna.Framework.GamerServices
 
         public override void Initialize()
         {
-            windowTitle = Game.Window.Title;
+            windowTitle = Game.Window.Title ?? AppDomain.CurrentDomain.FriendlyName;
             Game.Window.TextInput += OnTextInput;
         }
 
