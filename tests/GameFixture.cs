@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
+using System.Xml.Serialization;
 using Innovation;
 using InnovationEngine.Framework.GameScreens;
 using Microsoft.Xna.Framework;
@@ -289,6 +290,12 @@ namespace TestOverheadGame.Tests
                     .OrderBy(cell => Math.Abs(cell.Item1 - at.X) + Math.Abs(cell.Item2 - at.Y))
                     .ToArray();
             });
+        }
+
+        public HighScoreData ReadHighScores()
+        {
+            using (FileStream stream = File.OpenRead(HighScoresPath))
+                return (HighScoreData)new XmlSerializer(typeof(HighScoreData)).Deserialize(stream);
         }
 
         public string HighScoresPath

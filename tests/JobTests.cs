@@ -140,9 +140,7 @@ namespace TestOverheadGame.Tests
 
             Screen table = game.TopOnGame();
             Assert.Equal("highScoresScreen", table.name);
-            HighScoreData saved;
-            using (FileStream stream = File.OpenRead(game.HighScoresPath))
-                saved = (HighScoreData)new XmlSerializer(typeof(HighScoreData)).Deserialize(stream);
+            HighScoreData saved = game.ReadHighScores();
             Assert.Equal(new[] { 20000, 18000, 11300, 6500, 2500, 500, 300, 275, 150, 120 }, saved.Score);
             Assert.Equal("QWE", saved.PlayerName[0]);
 
@@ -308,9 +306,7 @@ namespace TestOverheadGame.Tests
             Assert.True(game.WaitFor(() => !Guide.IsVisible, 1));
             game.WaitFrames(2);
 
-            HighScoreData saved;
-            using (FileStream stream = File.OpenRead(game.HighScoresPath))
-                saved = (HighScoreData)new XmlSerializer(typeof(HighScoreData)).Deserialize(stream);
+            HighScoreData saved = game.ReadHighScores();
             Assert.Equal(new[] { "P0", "P1", "P2", "P3", "P4", "P5", "P6", "P7", "P8", "ZED" }, saved.PlayerName);
             Assert.Equal(1, saved.Score[9]);
             Screen over = game.TopOnGame();
