@@ -133,7 +133,8 @@ namespace TestOverheadGame.Tests
         [Fact]
         public void J06_HighScoresWriteTheDefaultTableOnTheFirstRunAndListIt()
         {
-            File.Delete(game.HighScoresPath);
+            if (File.Exists(game.HighScoresPath))
+                File.Delete(game.HighScoresPath);
             game.BackToTitle();
             game.Press("Return", "s", "s", "s", "Return");
             game.WaitFrames(3);
