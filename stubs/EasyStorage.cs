@@ -12,7 +12,6 @@ namespace EasyStorage
 
     public enum SaveDeviceEventResponse
     {
-        Prompt,
         Silent
     }
 

@@ -17,7 +17,7 @@ namespace Microsoft.Xna.Framework.GamerServices
 
     public class GamerPrivileges
     {
-        public bool AllowPurchaseContent { get; internal set; }
+        public bool AllowPurchaseContent { get; }
     }
 
     public class Gamer
@@ -27,7 +27,7 @@ namespace Microsoft.Xna.Framework.GamerServices
 
     public class SignedInGamer : Gamer
     {
-        public PlayerIndex PlayerIndex { get; internal set; }
+        public PlayerIndex PlayerIndex { get; }
         public GamerPrivileges Privileges { get; } = new GamerPrivileges();
     }
 

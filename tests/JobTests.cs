@@ -204,9 +204,11 @@ namespace TestOverheadGame.Tests
             Player player = GameFixture.PlayerOf(level);
             EnemySpawner spawner = level.enemySpawner;
 
-            int start = game.Run(() => game.Frames);
-            Assert.True(game.WaitFor(() => spawner.EnemyList.listOfComponents.Count > 0, 8));
-            Assert.InRange(game.Run(() => game.Frames) - start, 330, 370);
+            (int start, float timer) = game.Run(() => (game.Frames, GameFixture.Field<float>(spawner, "transitionPosition")));
+            int spawned = start;
+            while (spawned - start < 600 && game.Run(() => spawner.EnemyList.listOfComponents.Count) == 0)
+                spawned = game.Run(() => game.Frames);
+            Assert.InRange((1 - timer) * 360 + spawned - start, 355, 365);
 
             bool hit = false;
             for (int step = 0; step < 300 && !hit; step++)
@@ -351,7 +353,8 @@ namespace TestOverheadGame.Tests
         [InlineData("Return s s s s s Return")]
         public void J12_EscapeOrExitGameClosesTheGame(string keys)
         {
-            string script = "cd '" + AppContext.BaseDirectory + "' && (dotnet TestOverheadGame.dll & pid=$!; sleep 8; xdotool mousemove 960 540; "
+            string log = Path.Combine(game.DataHome, "quit.log");
+            string script = "cd '" + AppContext.BaseDirectory + "' && (dotnet TestOverheadGame.dll >'" + log + "' 2>&1 & pid=$!; sleep 8; xdotool mousemove 960 540; "
                 + "for key in " + keys + "; do xdotool keydown $key; sleep 0.2; xdotool keyup $key; sleep 0.3; done; wait $pid)";
             ProcessStartInfo start = new ProcessStartInfo("xvfb-run");
             foreach (string argument in new[] { "-a", "-s", "-screen 0 1920x1080x24", "sh", "-c", script })
@@ -363,7 +366,7 @@ namespace TestOverheadGame.Tests
                 if (!ended)
                     quit.Kill(true);
                 Assert.True(ended);
-                Assert.Equal(0, quit.ExitCode);
+                Assert.True(quit.ExitCode == 0, "exit code " + quit.ExitCode + ": " + File.ReadAllText(log));
             }
         }
 
