@@ -201,11 +201,6 @@ namespace TestOverheadGame.Tests
             return (T)field.GetValue(owner);
         }
 
-        public static void SetField(object owner, string name, object value)
-        {
-            owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(owner, value);
-        }
-
         /// <summary>
         /// Puts the title over a fresh setup screen, as the gamepad's B button does.
         /// </summary>

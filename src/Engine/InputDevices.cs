@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
@@ -51,6 +52,11 @@ namespace Innovation
         private const Buttons directions = Buttons.DPadUp | Buttons.DPadDown | Buttons.DPadLeft | Buttons.DPadRight
             | Buttons.LeftThumbstickUp | Buttons.LeftThumbstickDown | Buttons.LeftThumbstickLeft | Buttons.LeftThumbstickRight;
 
+        /// <summary>
+        /// Every button that is not a direction.
+        /// </summary>
+        private static readonly Buttons[] otherButtons = Enum.GetValues<Buttons>().Where(button => (button & directions) == 0).ToArray();
+
         private readonly PlayerIndex playerIndex;
         private GamePadState current;
         private GamePadState previous;
@@ -91,9 +97,9 @@ namespace Innovation
         {
             foreach (GamepadDevice pad in pads)
             {
-                foreach (Buttons button in Enum.GetValues<Buttons>())
+                foreach (Buttons button in otherButtons)
                 {
-                    if ((button & directions) == 0 && pad.current.IsButtonDown(button))
+                    if (pad.current.IsButtonDown(button))
                         return false;
                 }
             }
