@@ -115,7 +115,9 @@ namespace Microsoft.Xna.Framework.GamerServices
 
         public override void Initialize()
         {
+            // MonoGame leaves Title null until it is set, so set it for Update to compare with.
             windowTitle = Game.Window.Title ?? AppDomain.CurrentDomain.FriendlyName;
+            Game.Window.Title = windowTitle;
             Game.Window.TextInput += OnTextInput;
         }
 

@@ -304,6 +304,7 @@ namespace TestOverheadGame.Tests
             }
 
             Assert.True(game.WaitFor(() => game.Top.name == "Game Over" && Guide.IsVisible, 2));
+            Assert.Equal("Enter your name: ", game.Run(() => game.Game.Window.Title));
             GameFixture.Xdotool("type --delay 50 ZED");
             game.Press("Return");
             Assert.True(game.WaitFor(() => !Guide.IsVisible, 1));
