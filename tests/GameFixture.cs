@@ -9,6 +9,7 @@ using System.Xml.Serialization;
 using Innovation;
 using InnovationEngine.Framework.GameScreens;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
 using TestOverheadGame.Misc;
 using TestOverheadGame.Screens;
 using Xunit;
@@ -199,6 +200,29 @@ namespace TestOverheadGame.Tests
         {
             FieldInfo field = owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
             return (T)field.GetValue(owner);
+        }
+
+        /// <summary>
+        /// Presses the button on the first pad for one frame: this component comes after the
+        /// input devices on the background screen, so it changes the pad once they have read it.
+        /// </summary>
+        public class PadPress : Innovation.Component
+        {
+            readonly Buttons button;
+
+            public PadPress(Buttons button)
+            {
+                this.button = button;
+            }
+
+            public override void Update()
+            {
+                GamepadDevice pad = Engine.Services.GetService<GamepadDevice[]>()[0];
+                typeof(GamepadDevice).GetField("previous", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(pad, new GamePadState());
+                typeof(GamepadDevice).GetField("current", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .SetValue(pad, new GamePadState(Vector2.Zero, Vector2.Zero, 0, 0, button));
+                DisableComponent();
+            }
         }
 
         /// <summary>

@@ -8,6 +8,7 @@ using InnovationEngine.Components.Objects2D;
 using InnovationEngine.Framework.GameScreens;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using TestOverheadGame.Entities;
 using TestOverheadGame.Entities.Enemies;
@@ -369,6 +370,26 @@ namespace TestOverheadGame.Tests
                 Assert.True(ended);
                 Assert.True(quit.ExitCode == 0, "exit code " + quit.ExitCode + ": " + File.ReadAllText(log));
             }
+        }
+
+        [Fact]
+        public void J13_GamepadBLeavesALevelForTheTitleAndANewGameStartsAfresh()
+        {
+            LevelScreen level = game.StartLevel(0, 4);
+            MyComponentCollection enemies = game.Run(() => level.enemySpawner.EnemyList);
+            Assert.True(game.WaitFor(() => enemies.listOfComponents.Count > 0, 10));
+
+            game.Run(() => new GameFixture.PadPress(Buttons.B));
+            game.WaitFrames(2);
+            Assert.Equal(new[] { "backgroundScreen", "gameSetupScreen", "titleSetupScreen" },
+                game.Run(() => Engine.ScreenCollection.Select(screen => screen.name).ToArray()));
+            Assert.Null(TOGGlobalGameState.enemySpawner);
+            Assert.Null(enemies.listOfComponents);
+
+            game.Press("Return", "Return");
+            Assert.True(game.WaitFor(() => game.Top is TestOverheadGameHUD, 1));
+            Assert.Equal(0, game.Run(() => ((LevelScreen)Engine.ScreenCollection[1]).levelNum));
+            Assert.Equal("Score: 0", game.Run(() => Texts(game.Top)[1]));
         }
 
         [Theory]
