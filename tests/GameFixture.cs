@@ -226,26 +226,11 @@ namespace TestOverheadGame.Tests
         }
 
         /// <summary>
-        /// Puts the title over a fresh setup screen, as the gamepad's B button does.
+        /// Puts the title over a fresh setup screen with the gamepad's B button.
         /// </summary>
         public void BackToTitle()
         {
-            Run(() =>
-            {
-                for (int i = Engine.ScreenCollection.Count - 1; i > 0; i--)
-                    Engine.ScreenCollection.RemoveAt(i);
-                if (TOGGlobalGameState.enemySpawner != null && TOGGlobalGameState.enemySpawner.EnemyList != null)
-                {
-                    TOGGlobalGameState.enemySpawner.EnemyList.listOfComponents.Clear();
-                    TOGGlobalGameState.enemySpawner.EnemyList.listOfComponents = null;
-                    TOGGlobalGameState.enemySpawner.EnemyList = null;
-                    TOGGlobalGameState.enemySpawner = null;
-                }
-                new GameSetupScreen("gameSetupScreen", "Game Setup", true, true);
-                TOGGlobalGameState.stopMusic();
-                new TitleScreen("titleSetupScreen", "", false, "");
-                return 0;
-            });
+            Run(() => new PadPress(Buttons.B));
             WaitFrames(5);
         }
 

@@ -8,7 +8,6 @@ using InnovationEngine.Components.Objects2D;
 using InnovationEngine.Framework.GameScreens;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
-using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using TestOverheadGame.Entities;
 using TestOverheadGame.Entities.Enemies;
@@ -379,8 +378,7 @@ namespace TestOverheadGame.Tests
             MyComponentCollection enemies = game.Run(() => level.enemySpawner.EnemyList);
             Assert.True(game.WaitFor(() => enemies.listOfComponents.Count > 0, 10));
 
-            game.Run(() => new GameFixture.PadPress(Buttons.B));
-            game.WaitFrames(2);
+            game.BackToTitle();
             Assert.Equal(new[] { "backgroundScreen", "gameSetupScreen", "titleSetupScreen" },
                 game.Run(() => Engine.ScreenCollection.Select(screen => screen.name).ToArray()));
             Assert.Null(TOGGlobalGameState.enemySpawner);
