@@ -205,10 +205,15 @@ namespace TestOverheadGame.Tests
             EnemySpawner spawner = level.enemySpawner;
 
             (int start, float timer) = game.Run(() => (game.Frames, GameFixture.Field<float>(spawner, "transitionPosition")));
-            int spawned = start;
-            while (spawned - start < 600 && game.Run(() => spawner.EnemyList.listOfComponents.Count) == 0)
-                spawned = game.Run(() => game.Frames);
-            Assert.InRange((1 - timer) * 360 + spawned - start, 355, 365);
+            // The enemy is due timer x 360 frames on: after the last frame that saw none, by the
+            // first that sees it (a step may come several frames after the one before it).
+            int before = start, after = start, count = 0;
+            while (count == 0 && after - start < 600)
+            {
+                before = after;
+                (after, count) = game.Run(() => (game.Frames, spawner.EnemyList.listOfComponents.Count));
+            }
+            Assert.InRange(timer * 360, before - start - 0.5, after - start + 0.5);
 
             bool hit = false;
             for (int step = 0; step < 300 && !hit; step++)
