@@ -4,6 +4,7 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Media;
 using SpriteSheetRuntime;
 
 namespace Innovation
@@ -57,6 +58,10 @@ namespace Innovation
             ScreenCollection = new ScreenCollection();
 
             new Screen("backgroundScreen");
+
+            // MonoGame streams a song on a thread of its own that can still be playing while the
+            // process tears OpenAL down, which crashes the exit now and then: stop it first.
+            game.Exiting += (sender, args) => MediaPlayer.Stop();
         }
 
         /// <summary>
