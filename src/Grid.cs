@@ -288,9 +288,8 @@ namespace TestOverheadGame
             else if (levelRule.GameMode.Equals(GameModes.Primes))
             {
 
-                // The Primes cell is "1", which IsPrime rejects, so this cell is not a correct
-                // answer.
-                cellIt = "1";
+                // The Primes cell is "2", the smallest prime.
+                cellIt = "2";
             }
             else if (levelRule.GameMode.Equals(GameModes.Equality))
             {

@@ -42,9 +42,8 @@ namespace TestOverheadGame
         {
             this.positionOnGrid = new Vector2(startPosX, startPosY);
             this.grid = grid;
-            // The pixel position always starts at the centre of cell (0,0), whatever start cell is
-            // passed in.
-            Vector2 tempPos = grid.calculateGridPointCenter(0, 0);
+            // The pixel position starts at the centre of the start cell.
+            Vector2 tempPos = grid.calculateGridPointCenter(startPosX, startPosY);
             this.posX = tempPos.X - Width / 2f;
             this.posY = tempPos.Y - Height / 2f;
         }

@@ -75,9 +75,8 @@ namespace TestOverheadGame
             int width, int height, string spriteFilename, Screen parent)
             : base(gridIn, startPosX, startPosY, width, height, spriteFilename, parent)
         {
-            // Wraps the delegate in a new instance; a null argument still reaches the null check
-            // in raisePlayerMunchCallBack.
-            playerMunchLevelCallback = new PlayerMunchCallBack(playerMunchLevelCallbackIn);
+            // A null argument is kept as null and reaches the null check in raisePlayerMunchCallBack.
+            playerMunchLevelCallback = playerMunchLevelCallbackIn;
             playerLives = lifeAmount;
         }
 

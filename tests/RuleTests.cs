@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using Innovation;
 using InnovationEngine.Framework.GameScreens;
+using Microsoft.Xna.Framework;
+using TestOverheadGame.Entities.EnemyEntities;
+using TestOverheadGame.Entities.Enemies;
 using TestOverheadGame.Misc;
 using Xunit;
 
@@ -164,6 +167,35 @@ namespace TestOverheadGame.Tests
             TimeSpan interval = OnGrid(GameModes.Multiples, difficulty, 2, grid =>
                 GameFixture.Field<TimeSpan>(new EnemySpawner(difficulty, level, grid, grid.Parent), "timeBetweenSpawns"));
             Assert.Equal(TimeSpan.FromSeconds(seconds), interval);
+        }
+
+        [Fact]
+        public void SpawnerDropsEveryEnemyFlaggedForRemovalAndKeepsTheRest()
+        {
+            bool[] left = OnGrid(GameModes.Multiples, 0, 2, grid =>
+            {
+                EnemySpawner spawner = new EnemySpawner(0, 0, grid, grid.Parent);
+                foreach (bool flagged in new[] { false, true, true })
+                {
+                    Enemy enemy = new EnemyStraightMover(grid, 100, 100, 5, "Content/gameArt/enemies/enemy1/enemyStraightAnimation", grid.Parent);
+                    enemy.removeFlag = flagged;
+                    spawner.EnemyList.add(enemy);
+                }
+                spawner.update();
+                return spawner.EnemyList.listOfComponents.Select(enemy => ((Enemy)enemy).removeFlag).ToArray();
+            });
+            Assert.Equal(new[] { false }, left);
+        }
+
+        [Fact]
+        public void PlayerStartsOnItsStartCellAndMayHaveNoMunchCallback()
+        {
+            (Vector2 centre, Vector2 cell) = OnGrid(GameModes.Multiples, 0, 2, grid =>
+            {
+                Player player = new Player(null, grid, 3, 2, 3, 70, 70, "Content/gameArt/player/playerAnimation", grid.Parent);
+                return (new Vector2(player.X + 35, player.Y + 35), grid.calculateGridPointCenter(2, 3));
+            });
+            Assert.Equal(cell, centre);
         }
 
         class Probe : Component

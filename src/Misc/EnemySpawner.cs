@@ -90,8 +90,8 @@ namespace TestOverheadGame.Misc
                 transitionPosition = 1;
             }
 
-            // Remove old enemies that have a flag
-            for(int i = 0; i < enemyList.listOfComponents.Count - 1; i++)
+            // Remove old enemies that have a flag, from the end so a removal skips none
+            for(int i = enemyList.listOfComponents.Count - 1; i >= 0; i--)
             {
                 if((enemyList.listOfComponents.ElementAt(i) as Enemy).removeFlag)
                 {

@@ -60,8 +60,8 @@ namespace TestOverheadGame.Entities.EnemyEntities
 
             if (!updateTransition(Engine.GameTime, timeBetweenMoves))
             {
-                // A new Random on every call is seeded from the clock, so calls close in time can
-                // draw the same number.
+                // A new Random on every call; on .NET each one gets its own random seed, not the
+                // clock, so enemies deciding in the same frame still draw different numbers.
                 Random myRand = new Random();
                 double nextNum = myRand.NextDouble();
                 // With the same heading, the number picks the next move: 50% keep going, 17% turn
