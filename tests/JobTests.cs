@@ -144,6 +144,9 @@ namespace TestOverheadGame.Tests
             HighScoreData saved = game.ReadHighScores();
             Assert.Equal(new[] { 20000, 18000, 11300, 6500, 2500, 500, 300, 275, 150, 120 }, saved.Score);
             Assert.Equal("QWE", saved.PlayerName[0]);
+            HighScoreData shown = game.Run(() => ((GameOverScreen)table).highScoreData);
+            Assert.Equal(saved, shown);
+            Assert.Equal(saved.GetHashCode(), shown.GetHashCode());
 
             string[] rows = game.Run(() => Texts(table));
             Assert.Equal(10, rows.Length);

@@ -128,8 +128,9 @@ namespace TestOverheadGame.Screens
                     // If the Guide is visible, then input should not be processed.
                     if (Guide.IsVisible == false)
                     {
-                        // The save device is dropped, so the next game over builds a fresh
-                        // SharedSaveDevice and loads the table again.
+                        // The save device is dropped from the game, so the next game over builds a
+                        // fresh SharedSaveDevice and loads the table again.
+                        Engine.gameReference.Components.Remove(TOGGlobalGameState.mySaveDevice);
                         TOGGlobalGameState.mySaveDevice = null;
                         TOGGlobalGameState.stopMusic();
                         new GameSetupScreen("gameSetupScreen", "Game Setup", true, true);
@@ -313,6 +314,8 @@ namespace TestOverheadGame.Screens
         private void launchStorageDevice()
         {
             SharedSaveDevice dev = new SharedSaveDevice();
+            // A device left by a screen that was not closed with Enter (gamepad B) leaves too.
+            Engine.gameReference.Components.Remove(TOGGlobalGameState.mySaveDevice);
             Engine.gameReference.Components.Add(dev);
             dev.DeviceSelected += (s, e) => TestDevice();
             dev.DeviceSelectorCanceled += (s, e) => e.Response = SaveDeviceEventResponse.Silent;
@@ -419,9 +422,9 @@ namespace TestOverheadGame.Screens
                 string nextScore = highScoreData.PlayerName[i] + " / Score: " + highScoreData.Score[i] + " / Level:"
                     + highScoreData.Level[i] + " / Mode: " + highScoreData.GameMode[i] + " / Difficulty: " + (highScoreData.Difficulty[i] + 1);
 
-                // The line is centred using the width measured with defaultFont, but it is drawn
-                // with defaultFont2.
-                GameTextBlue sfont = new GameTextBlue((int)(Engine.VirtualResolution.X / 2) - (int)defaultFont.MeasureString(nextScore).X / 2, 300 + i * 60, nextScore,
+                // The line is centred using the width measured with defaultFont2, the font it is
+                // drawn with.
+                GameTextBlue sfont = new GameTextBlue((int)(Engine.VirtualResolution.X / 2) - (int)defaultFont2.MeasureString(nextScore).X / 2, 300 + i * 60, nextScore,
                     defaultFont2, this);
                 sfont.DrawOrder = 1000;
             }

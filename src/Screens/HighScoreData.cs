@@ -62,41 +62,30 @@ namespace TestOverheadGame.Screens
                 return true;
             }
 
-            // PlayerName is compared by reference, while Score and Level are compared by contents.
-            return other.PlayerName.Equals(PlayerName) && ArraysEqual(other.Score, Score) && ArraysEqual(other.Level, Level);
+            // PlayerName, Score and Level are compared by contents.
+            return ArraysEqual(other.PlayerName, PlayerName) && ArraysEqual(other.Score, Score) && ArraysEqual(other.Level, Level);
         }
 
         public override int GetHashCode()
         {
-            // The hash reads Score[0], so the Score array must not be empty.
+            // The hash reads the first slot of each compared array, so they must not be empty.
             int result = Score[0];
-            result = (result * 397) ^ PlayerName.GetHashCode();
-            result = (result * 397) ^ Level.GetHashCode();
+            result = (result * 397) ^ (PlayerName[0] ?? "").GetHashCode();
+            result = (result * 397) ^ Level[0];
 
             return result;
         }
         /// <summary>
-        /// Method to determine if all elements of array 1 are in array 2
+        /// Method to determine if array 1 and array 2 hold equal values slot by slot
         /// </summary>
         public bool ArraysEqual(Array a1, Array a2)
         {
             if (a1.Length != a2.Length)
                 return false;
 
-            // Each value only needs some equal value in the other array, so duplicates and order
-            // are ignored. Both arrays must hold ints.
-            foreach (int val1 in a1)
+            for (int i = 0; i < a1.Length; i++)
             {
-                bool found = false;
-                foreach (int val2 in a2)
-                {
-                    if (val1 == val2)
-                    {
-                        found = true;
-                        break;
-                    }
-                }
-                if (!found)
+                if (!object.Equals(a1.GetValue(i), a2.GetValue(i)))
                     return false;
             }
 
