@@ -152,10 +152,10 @@ namespace TestOverheadGame
 
                 if (operation.Equals(" +") || operation.Equals("+"))
                 {
-                    return levelRule.determineResult(Convert.ToSingle(number1 + number2));
+                    return levelRule.determineResult(number1 + number2);
                 }
                 else
-                    return levelRule.determineResult(Convert.ToSingle(number1 - number2));
+                    return levelRule.determineResult(number1 - number2);
             }
             // Non-arithmetic modes expect the text to be a plain number; empty text would make
             // Convert throw, which is why isLevelCompleted skips emptied cells.

@@ -184,7 +184,7 @@ namespace TestOverheadGame
             // Note:
             // ... Odd divisors are tested up to the square root.
             // ... Also we exclude 1 at the very end.
-            for (int i = (int)Math.Sqrt((double)candidate), j = 3; j <= i; j += 2)
+            for (int i = (int)Math.Sqrt(candidate), j = 3; j <= i; j += 2)
             {
                  
                 if ((candidate % j) == 0)

@@ -451,8 +451,8 @@ namespace TestOverheadGame
                     entity = (Enemy)enemySpawner.EnemyList.listOfComponents[i];
 
                     //need rounding because floating point imprecision
-                    if (Math.Round((double)(entity.X + entity.Width / 2), 1) == Math.Round((double)(testChar.X + testChar.Width / 2), 1) &&
-                        Math.Round((double)(entity.Y + entity.Height / 2), 1) == Math.Round((double)(testChar.Y + testChar.Height / 2), 1) &&
+                    if (Math.Round(entity.X + entity.Width / 2, 1) == Math.Round(testChar.X + testChar.Width / 2, 1) &&
+                        Math.Round(entity.Y + entity.Height / 2, 1) == Math.Round(testChar.Y + testChar.Height / 2, 1) &&
                         testChar.needsRespawn == false)
                     {
                         //set player's respawn falg to true

@@ -140,7 +140,7 @@ namespace TestOverheadGame.Screens
                         // added is moved to the top of the collection. For example, with [A, B,
                         // GameOver] the adds give [A, B, GameOver, Setup, Title], and GameOver
                         // ends up last.
-                        Screen holdDisplay = (Screen)Engine.ScreenCollection.ElementAt(Engine.ScreenCollection.Count - 3);
+                        Screen holdDisplay = Engine.ScreenCollection.ElementAt(Engine.ScreenCollection.Count - 3);
 
                         Engine.ScreenCollection.Remove(Engine.ScreenCollection.ElementAt(Engine.ScreenCollection.Count - 3));
 

@@ -148,7 +148,7 @@ namespace TestOverheadGame.Screens
             Vector2 centerMessage = new Vector2((int)Engine.VirtualResolution.X / 2 - messageSize.X / 2,
                                           (int)Engine.VirtualResolution.Y / 2 - messageSize.Y / 2);
             Vector2 originPause = new Vector2(0,
-                (float)(defaultFont.LineSpacing / 2));
+                defaultFont.LineSpacing / 2);
 
 
             string pressAToContinue = "Push A to Continue";
@@ -156,7 +156,7 @@ namespace TestOverheadGame.Screens
             Vector2 centerPressAToContinue = new Vector2((int)Engine.VirtualResolution.X / 2 - PressAToContinueSize.X / 2,
                                           (int)Engine.VirtualResolution.Y / 2 - PressAToContinueSize.Y / 2+70);
             Vector2 originPressAToContinue = new Vector2(0,
-                (float)(defaultFont.LineSpacing / 2));
+                defaultFont.LineSpacing / 2);
 
             Engine.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend, SamplerState.LinearClamp, DepthStencilState.Default, RasterizerState.CullNone,
            null, InnovationEngine.Framework.Utilities.Resolution.getTransformationMatrix());
