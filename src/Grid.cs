@@ -279,9 +279,7 @@ namespace TestOverheadGame
             //Makes a random one of the level levelRules's generic type.
             if (levelRule.GameMode.Equals(GameModes.Multiples) || levelRule.GameMode.Equals(GameModes.Factors))
             {
-                int o = levelRule.NumberToMatch;
-
-                cellIt = o.ToString();
+                cellIt = levelRule.NumberToMatch.ToString();
 
 
             }

@@ -443,12 +443,10 @@ namespace TestOverheadGame
                 // once.
                 for (int i = 0; i < enemySpawner.EnemyList.listOfComponents.Count; i++)
                 {                    
-                    Enemy entity;
-
                     // A hit is counted when the centres of the player and the enemy match after
                     // rounding to one decimal place. needsRespawn keeps the same contact from
                     // being counted again before respawn.
-                    entity = (Enemy)enemySpawner.EnemyList.listOfComponents[i];
+                    Enemy entity = (Enemy)enemySpawner.EnemyList.listOfComponents[i];
 
                     //need rounding because floating point imprecision
                     if (Math.Round(entity.X + entity.Width / 2, 1) == Math.Round(testChar.X + testChar.Width / 2, 1) &&

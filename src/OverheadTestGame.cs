@@ -75,8 +75,8 @@ namespace TestOverheadGame
             Engine.ScreenCollection.Remove("pauseScreen");
 
             // The title screen is added after the setup screen, so it ends up on top.
-            Screen setupScreen = new GameSetupScreen("gameSetupScreen", "Game Setup", true, true);
-            Screen titleScreen = new TitleScreen("titleSetupScreen", "", false, "Content/sound/music/mrrogers_poser");
+            new GameSetupScreen("gameSetupScreen", "Game Setup", true, true);
+            new TitleScreen("titleSetupScreen", "", false, "Content/sound/music/mrrogers_poser");
         
         }
 
@@ -158,11 +158,11 @@ namespace TestOverheadGame
                 }
 
 
-                Screen setupScreen = new GameSetupScreen("gameSetupScreen", "Game Setup", true, true);
+                new GameSetupScreen("gameSetupScreen", "Game Setup", true, true);
                 Misc.TOGGlobalGameState.stopMusic();
                 // Created after setup so the title screen sits on top, the same order as at
                 // startup.
-                Screen titleScreen = new TitleScreen("titleSetupScreen", "", false, "Content/sound/music/mrrogers_poser");
+                new TitleScreen("titleSetupScreen", "", false, "Content/sound/music/mrrogers_poser");
             }
 
             base.Update(gameTime);

@@ -25,7 +25,7 @@ namespace TestOverheadGame
         {
             // Game title in HUD
             string gameTitle = levelRule.getModeType();
-            GameText displayGameScore = new GameText((int)(Engine.VirtualResolution.X / 2) - (int)(defaultFont.MeasureString(gameTitle)).X / 2,
+            new GameText((int)(Engine.VirtualResolution.X / 2) - (int)(defaultFont.MeasureString(gameTitle)).X / 2,
                 (int)defaultFont.MeasureString(gameTitle).Y / 2 + 22, gameTitle, defaultFont, this);
             scoreText = new GameText((int)(Engine.VirtualResolution.X / 2) - 500,
                 (int)(defaultFont.MeasureString("Score: ")).Y / 2 + 22, "Score: 0", defaultFont, this);

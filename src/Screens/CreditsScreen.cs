@@ -23,8 +23,8 @@ namespace TestOverheadGame.Screens
         {
             // The entry and sprite are not stored, so the constructors must register them with
             // this screen.
-            MenuEntry back = new MenuEntry("Back", MenuEntry.ToggleTypes.BouncingToggle, new Vector2(940, 825), TOGGlobalGameState.toggleChangeSFX, TOGGlobalGameState.buttonClickSFX, this);
-            Sprite sprite = new Sprite(0, 0, (int)Engine.VirtualResolution.X, (int)Engine.VirtualResolution.Y, TOGGlobalGameState.credits, this);
+            new MenuEntry("Back", MenuEntry.ToggleTypes.BouncingToggle, new Vector2(940, 825), TOGGlobalGameState.toggleChangeSFX, TOGGlobalGameState.buttonClickSFX, this);
+            new Sprite(0, 0, (int)Engine.VirtualResolution.X, (int)Engine.VirtualResolution.Y, TOGGlobalGameState.credits, this);
         }
 
         public override void handleInput()

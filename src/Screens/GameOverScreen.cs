@@ -59,15 +59,13 @@ namespace TestOverheadGame.Screens
         {
             // Only this single "Push A To Return" entry is created, so the screen offers no other
             // menu choice.
-            String retvalStr = "";
-            retvalStr = "Push A To Return";
             this.diff = diff;
             this.gameMode = gameMode;
 
             BlocksDraw = true;
             BlocksUpdate = true;
 
-            new MenuEntry(retvalStr,
+            new MenuEntry("Push A To Return",
                 MenuEntry.ToggleTypes.NONE,
                 new Vector2(785, 200),
                 TOGGlobalGameState.toggleChangeSFX,

@@ -24,8 +24,8 @@ namespace TestOverheadGame.Screens
         {
             // The entry and sprite are not stored in fields; passing this as parent is what
             // attaches them to the screen.
-            MenuEntry quitMenuEntry = new MenuEntry("Back", MenuEntry.ToggleTypes.Press, new Vector2(920f, 875f), Misc.TOGGlobalGameState.toggleChangeSFX, Misc.TOGGlobalGameState.buttonClickSFX, this);
-            Sprite mainTitle = new Sprite(0, 0, (int)Innovation.Engine.VirtualResolution.X, (int)Innovation.Engine.VirtualResolution.Y, Misc.TOGGlobalGameState.howToPlay, this);
+            new MenuEntry("Back", MenuEntry.ToggleTypes.Press, new Vector2(920f, 875f), Misc.TOGGlobalGameState.toggleChangeSFX, Misc.TOGGlobalGameState.buttonClickSFX, this);
+            new Sprite(0, 0, (int)Innovation.Engine.VirtualResolution.X, (int)Innovation.Engine.VirtualResolution.Y, Misc.TOGGlobalGameState.howToPlay, this);
 
         }
         #endregion
@@ -39,9 +39,9 @@ namespace TestOverheadGame.Screens
             {
                 if (keyboard.WasKeyPressed(Keys.Enter) || Innovation.GamepadDevice.checkAllControllersButtonPressed(gamePad, Buttons.A))
                 {
-                    // This TitleScreen is constructed but never used afterwards; any effect it has
-                    // comes only from its constructor.
-                    TitleScreen newScreen = new TitleScreen("titleSetupScreen", "", false, "Content/sound/music/mrrogers_poser");
+                    // The new title screen is kept by nothing here: its constructor adds it to the
+                    // screen collection.
+                    new TitleScreen("titleSetupScreen", "", false, "Content/sound/music/mrrogers_poser");
 
                     // Moves the screen second from the top to the top of the collection, so the
                     // screen underneath is brought forward.

@@ -64,10 +64,6 @@ namespace TestOverheadGame.Screens
 
         public override void handleInput()
         {
-            int temp = 0;
-            // temp is the index of the Back entry, the second entry created.
-            temp = 1;
-
             //If user hits the 'A' key or left on the gamepad
             if (keyboard.WasKeyPressed(Keys.A) || GamepadDevice.checkAllControllersButtonPressed(gamePad, Buttons.DPadLeft)
                 || GamepadDevice.checkAllControllersButtonPressed(gamePad, Buttons.LeftThumbstickLeft))
@@ -95,9 +91,9 @@ namespace TestOverheadGame.Screens
            
             if (keyboard.WasKeyPressed(Keys.Enter) || GamepadDevice.checkAllControllersButtonPressed(gamePad, Buttons.A))
             {
-                // The global music flag is set again from the toggle value before the setup screen
-                // is rebuilt.
-                if (selectedEntry == temp)
+                // Entry 1 is Back, the second entry created. The global music flag is set again
+                // from the toggle value before the setup screen is rebuilt.
+                if (selectedEntry == 1)
                 {
                     
                     bool menuMusicOn = false;

@@ -38,21 +38,15 @@ namespace TestOverheadGame.Screens
         /// </summary>
         public TitleScreen(string name, string menuTitleIn, bool slideTextIn, string songTitle) : base(name, menuTitleIn, slideTextIn)
         {
-            //create a string
-            string startTextMessage = "";
-
             //create the buy button if in trial
             buySprite = new Sprite(75, 540, TOGGlobalGameState.buy, this);
 
             // Hidden at first. Update shows it each frame while Guide.IsTrialMode is true.
             buySprite.Visible = false;
 
-            //change the start text message to push A to start
-            startTextMessage = "Push A To Start";
-
             // This entry is index 0. The selectedEntry == 0 branch in handleInput is empty, so
             // this screen starts nothing for it.
-            testMenuEntry1 = new MenuEntry(startTextMessage, MenuEntry.ToggleTypes.NoToggle, new Vector2(770, 610), TOGGlobalGameState.toggleChangeSFX, TOGGlobalGameState.buttonClickSFX, this);
+            testMenuEntry1 = new MenuEntry("Push A To Start", MenuEntry.ToggleTypes.NoToggle, new Vector2(770, 610), TOGGlobalGameState.toggleChangeSFX, TOGGlobalGameState.buttonClickSFX, this);
 
             new MenuEntry("How To Play", MenuEntry.ToggleTypes.NoToggle, new Vector2(810, 690), TOGGlobalGameState.toggleChangeSFX, TOGGlobalGameState.buttonClickSFX, this);            
             

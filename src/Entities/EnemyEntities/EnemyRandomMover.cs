@@ -62,8 +62,7 @@ namespace TestOverheadGame.Entities.EnemyEntities
             {
                 // A new Random on every call; on .NET each one gets its own random seed, not the
                 // clock, so enemies deciding in the same frame still draw different numbers.
-                Random myRand = new Random();
-                double nextNum = myRand.NextDouble();
+                double nextNum = new Random().NextDouble();
                 // With the same heading, the number picks the next move: 50% keep going, 17% turn
                 // one way, 22.5% turn the other, 5% reverse. A value in (0.67, 0.725] adds no
                 // move.
