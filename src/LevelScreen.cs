@@ -186,7 +186,7 @@ namespace TestOverheadGame
                     testOverheadGameHUD.playLifeFrownAnimation();
 
                     //set the player frame to play to an unhappy frame
-                    testChar.frameToPlay = 5;
+                    testChar.frameToPlay = (int)Player.PlayerFrames.Sad;
 
                     //if the player is out of lives
                     if (testChar.PlayerLives < 0 && lockInputHandling == false)

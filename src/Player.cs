@@ -62,8 +62,7 @@ namespace TestOverheadGame
         private SoundEffect munchBadSoundEffect;
 
         /// <summary>
-        /// Indices match sprite sheet frame numbers used as raw ints for frameToPlay, e.g. 3 is
-        /// FootUp and 10 is FootUpReverse.
+        /// The sprite sheet's frames in order; frameToPlay takes them as ints.
         /// </summary>
         public enum PlayerFrames
         {
@@ -118,11 +117,11 @@ namespace TestOverheadGame
                     // that side.
                     if (lookDir.Equals("right"))
                     {
-                        frameToPlay = 3;
+                        frameToPlay = (int)PlayerFrames.FootUp;
                     }
                     else
                     {
-                        frameToPlay = 10;
+                        frameToPlay = (int)PlayerFrames.FootUpReverse;
                     }
                 }
                 else if (moveList.ElementAt(0) == MoveDirections.Down)
@@ -130,22 +129,22 @@ namespace TestOverheadGame
                     moveCharY(1);
                     if (lookDir.Equals("right"))
                     {
-                        frameToPlay = 3;
+                        frameToPlay = (int)PlayerFrames.FootUp;
                     }
                     else
                     {
-                        frameToPlay = 10;
+                        frameToPlay = (int)PlayerFrames.FootUpReverse;
                     }
                 }
                 else if (moveList.ElementAt(0) == MoveDirections.Left)
                 {
                     moveCharX(-1);
-                    frameToPlay = 10;
+                    frameToPlay = (int)PlayerFrames.FootUpReverse;
                 }
                 else if (moveList.ElementAt(0) == MoveDirections.Right)
                 {
                     moveCharX(1);
-                    frameToPlay = 3;
+                    frameToPlay = (int)PlayerFrames.FootUp;
                 }
             }
 
@@ -233,11 +232,11 @@ namespace TestOverheadGame
             {
                 if (lookDir.Equals("right"))
                 {
-                    frameToPlay = 0;
+                    frameToPlay = (int)PlayerFrames.Normal;
                 }
                 else
                 {
-                    frameToPlay = 4;
+                    frameToPlay = (int)PlayerFrames.Reverse;
                 }
             }
 
@@ -250,55 +249,55 @@ namespace TestOverheadGame
                 {
                     if (lookDir.Equals("right"))
                     {
-                        frameToPlay = 7;
+                        frameToPlay = (int)PlayerFrames.PlayerChompHalf;
                     }
                     else
                     {
-                        frameToPlay = 13;
+                        frameToPlay = (int)PlayerFrames.PlayerChompHalfReverse;
                     }
                 }
                 else if (transitionPosition >= 0.6 && transitionPosition < 0.9)
                 {
                     if (lookDir.Equals("right"))
                     {
-                        frameToPlay = 1;
+                        frameToPlay = (int)PlayerFrames.Chomp;
                     }
                     else
                     {
-                        frameToPlay = 8;
+                        frameToPlay = (int)PlayerFrames.ChompReverse;
                     }
                 }
                 else if (transitionPosition >= 0.4 && transitionPosition < 0.6)
                 {
                     if (lookDir.Equals("right"))
                     {
-                        frameToPlay = 7;
+                        frameToPlay = (int)PlayerFrames.PlayerChompHalf;
                     }
                     else
                     {
-                        frameToPlay = 13;
+                        frameToPlay = (int)PlayerFrames.PlayerChompHalfReverse;
                     }
                 }
                 else if (transitionPosition >= 0.1 && transitionPosition < 0.6)
                 {
                     if (lookDir.Equals("right"))
                     {
-                        frameToPlay = 6;
+                        frameToPlay = (int)PlayerFrames.Close;
                     }
                     else
                     {
-                        frameToPlay = 12;
+                        frameToPlay = (int)PlayerFrames.CloseReverse;
                     }
                 }
                 else
                 {
                     if (lookDir.Equals("right"))
                     {
-                        frameToPlay = 7;
+                        frameToPlay = (int)PlayerFrames.PlayerChompHalf;
                     }
                     else
                     {
-                        frameToPlay = 13;
+                        frameToPlay = (int)PlayerFrames.PlayerChompHalfReverse;
                     }
                 }
 
@@ -309,11 +308,11 @@ namespace TestOverheadGame
                 {
                     if (lookDir.Equals("right"))
                     {
-                        frameToPlay = 5;
+                        frameToPlay = (int)PlayerFrames.Sad;
                     }
                     else
                     {
-                        frameToPlay = 11;
+                        frameToPlay = (int)PlayerFrames.SadReverse;
                     }
                     // Resetting the timer stops any munch animation from resuming once the notice
                     // closes.
@@ -323,11 +322,11 @@ namespace TestOverheadGame
                 {
                     if (lookDir.Equals("right"))
                     {
-                        frameToPlay = 0;
+                        frameToPlay = (int)PlayerFrames.Normal;
                     }
                     else
                     {
-                        frameToPlay = 4;
+                        frameToPlay = (int)PlayerFrames.Reverse;
                     }
                 }
             }

@@ -59,15 +59,14 @@ namespace TestOverheadGame.Entities
         public void playCheerFrame()
         {
             timeToAnimateLives = true;
-            // Frame 2 lines up with the Happy face in PlayerFrames.
-            frameToPlay = 2;
+            frameToPlay = (int)Player.PlayerFrames.Happy;
             transitionPosition = 1;
         }
 
         public void playFrownFrame()
         {
             timeToAnimateLives = true;
-            frameToPlay = 5;
+            frameToPlay = (int)Player.PlayerFrames.Sad;
             transitionPosition = 1;
         }
 
@@ -94,7 +93,7 @@ namespace TestOverheadGame.Entities
                 // Resets to 1 rather than leaving it at 0, so the next cheer or frown starts with
                 // a full timer.
                 transitionPosition = 1;//basically backToFrame 0
-                frameToPlay = 0;
+                frameToPlay = (int)Player.PlayerFrames.Normal;
                 return false;
 
             }

@@ -147,7 +147,7 @@ namespace TestOverheadGame.Screens
                         showDiffMessage = false;
                                     // The hint sprites are hidden before a level starts, so they
                                     // stay hidden when this screen is seen again.
-                                    if (gameTypeME.value == 1 && !Guide.IsTrialMode)
+                                    if (gameTypeME.value == (int)GameModes.Factors && !Guide.IsTrialMode)
                                     {
                                         TestOverheadGame.Misc.TOGGlobalGameState.stopMusic();
                                         // The new LevelScreen adds itself to the engine's screen
@@ -156,25 +156,25 @@ namespace TestOverheadGame.Screens
                                         new LevelScreen("game", new LevelRule(GameModes.Factors, difficultyME.value), 3, new TestOverheadGame.Misc.Score(difficultyME.value), 0);
                                         levelScreenBeneathTopScreen(3);
                                     }
-                                    else if (gameTypeME.value == 0)
+                                    else if (gameTypeME.value == (int)GameModes.Multiples)
                                     {
                                         TestOverheadGame.Misc.TOGGlobalGameState.stopMusic();
                                         new LevelScreen("game", new LevelRule(GameModes.Multiples, difficultyME.value), 3, new TestOverheadGame.Misc.Score(difficultyME.value), 0);
                                         levelScreenBeneathTopScreen(3);
                                     }
-                                    else if (gameTypeME.value == 3 && !Guide.IsTrialMode)
+                                    else if (gameTypeME.value == (int)GameModes.Equality && !Guide.IsTrialMode)
                                     {
                                         TestOverheadGame.Misc.TOGGlobalGameState.stopMusic();
                                         new LevelScreen("game", new LevelRule(GameModes.Equality, difficultyME.value), 3, new TestOverheadGame.Misc.Score(difficultyME.value), 0);
                                         levelScreenBeneathTopScreen(3);
                                     }
-                                    else if (gameTypeME.value == 4 && !Guide.IsTrialMode)
+                                    else if (gameTypeME.value == (int)GameModes.Inequality && !Guide.IsTrialMode)
                                     {
                                         TestOverheadGame.Misc.TOGGlobalGameState.stopMusic();
                                         new LevelScreen("game", new LevelRule(GameModes.Inequality, difficultyME.value), 3, new TestOverheadGame.Misc.Score(difficultyME.value), 0);
                                         levelScreenBeneathTopScreen(3);
                                     }
-                                    else if (gameTypeME.value == 2 && !Guide.IsTrialMode)
+                                    else if (gameTypeME.value == (int)GameModes.Primes && !Guide.IsTrialMode)
                                     {
                                         TestOverheadGame.Misc.TOGGlobalGameState.stopMusic();
                                         new LevelScreen("game", new LevelRule(GameModes.Primes, difficultyME.value), 3, new TestOverheadGame.Misc.Score(difficultyME.value), 0);

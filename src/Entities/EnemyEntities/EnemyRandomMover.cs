@@ -211,52 +211,52 @@ namespace TestOverheadGame.Entities.EnemyEntities
             if (leftOrRight.Equals("right"))
             {
                 if (transitionPosition2 <= 1.00f && transitionPosition2 > 0.83)
-                    return 0;
+                    return (int)EnemyRandomFrames.n1;
 
                 if (transitionPosition2 <= 0.83 && transitionPosition2 > 0.67)
-                    return 1;
+                    return (int)EnemyRandomFrames.n2;
 
                 if (transitionPosition2 <= 0.67 && transitionPosition2 > 0.50f)
-                    return 2;
+                    return (int)EnemyRandomFrames.n3;
 
                 if (transitionPosition2 <= 0.5f && transitionPosition2 > 0.33)
-                    return 3;
+                    return (int)EnemyRandomFrames.n4;
 
                 if (transitionPosition2 <= 0.33 && transitionPosition2 > 0.17)
-                    return 4;
+                    return (int)EnemyRandomFrames.n5;
 
                 if (transitionPosition2 <= 0.17 && transitionPosition2 > 0.00f)
-                    return 5;
+                    return (int)EnemyRandomFrames.n6;
 
                 if (transitionPosition2 <= 0.00f)
-                    return 5;
+                    return (int)EnemyRandomFrames.n6;
             }
             else if(leftOrRight.Equals("left"))
             {
                 if (transitionPosition2 <= 1.00f && transitionPosition2 > 0.83)
-                    return 6;
+                    return (int)EnemyRandomFrames.r1;
 
                 if (transitionPosition2 <= 0.83 && transitionPosition2 > 0.67)
-                    return 7;
+                    return (int)EnemyRandomFrames.r2;
 
                 if (transitionPosition2 <= 0.67 && transitionPosition2 > 0.50f)
-                    return 8;
+                    return (int)EnemyRandomFrames.r3;
 
                 if (transitionPosition2 <= 0.5f && transitionPosition2 > 0.33)
-                    return 9;
+                    return (int)EnemyRandomFrames.r4;
 
                 if (transitionPosition2 <= 0.33 && transitionPosition2 > 0.17)
-                    return 10;
+                    return (int)EnemyRandomFrames.r5;
 
                 if (transitionPosition2 <= 0.17 && transitionPosition2 > 0.00f)
-                    return 11;
+                    return (int)EnemyRandomFrames.r6;
 
                 if (transitionPosition2 <= 0.00f)
-                    return 11;
+                    return (int)EnemyRandomFrames.r6;
             }
 
             // Any lookDir other than "left" or "right" falls back to frame 0.
-            return 0;
+            return (int)EnemyRandomFrames.n1;
         }
 
         public override void Draw()
