@@ -31,10 +31,10 @@ namespace TestOverheadGame.Screens
         bool isScreenNowActive = false;
 
         /// <summary>
-        /// Holds the table slot just written by SaveHighScore2, and is put back to -1 once the
+        /// Holds the table slot just written by SaveNewHighScore, and is put back to -1 once the
         /// table has been redrawn.
         /// </summary>
-        public int indexToResolvePlayerNamer = -1;
+        public int newHighScoreIndex = -1;
 
         public HighScoreData highScoreData = new HighScoreData();
 
@@ -45,7 +45,7 @@ namespace TestOverheadGame.Screens
         bool needRecordHighScore = false;
 
         int score, currentLevel;
-        string retval, gameMode;
+        string enteredName, gameMode;
         int diff;
 
         // The XmlSerializer for the HighScores class.
@@ -153,7 +153,7 @@ namespace TestOverheadGame.Screens
         /// <summary>
         /// High score data format
         /// </summary>
-        private void SerializeTest(Stream stream)
+        private void SerializeHighScores(Stream stream)
         {
             serializer.Serialize(stream, highScoreData);
         }
@@ -161,7 +161,7 @@ namespace TestOverheadGame.Screens
         /// <summary>
         /// High score data format
         /// </summary>
-        private void DeserializeTest(Stream stream)
+        private void DeserializeHighScores(Stream stream)
         {
             highScoreData = serializer.Deserialize(stream) as HighScoreData;
         }
@@ -171,9 +171,9 @@ namespace TestOverheadGame.Screens
         /// </summary>
         public void SaveHighScores(string filename)
         {
-            // EasyStorage calls SerializeTest with the open file stream, and highScoreData is
-            // written as XML to the "a" container.
-            TOGGlobalGameState.mySaveDevice.Save("a", filename, SerializeTest);
+            // EasyStorage calls SerializeHighScores with the open file stream, and highScoreData
+            // is written as XML to the "a" container.
+            TOGGlobalGameState.mySaveDevice.Save("a", filename, SerializeHighScores);
 
             TOGGlobalGameState.mySaveDevice.FileExists("a", filename);
         }
@@ -183,9 +183,9 @@ namespace TestOverheadGame.Screens
         /// </summary>
         public void LoadHighScores(string filename)
         {
-            // When this succeeds, DeserializeTest replaces highScoreData with the object read from
-            // the file, and the default table built before it is discarded.
-            TOGGlobalGameState.mySaveDevice.Load("a", filename, DeserializeTest);
+            // When this succeeds, DeserializeHighScores replaces highScoreData with the object read
+            // from the file, and the default table built before it is discarded.
+            TOGGlobalGameState.mySaveDevice.Load("a", filename, DeserializeHighScores);
         }
 
         public override void Initialize()
@@ -315,7 +315,7 @@ namespace TestOverheadGame.Screens
             // A device left by a screen that was not closed with Enter (gamepad B) leaves too.
             Engine.gameReference.Components.Remove(TOGGlobalGameState.mySaveDevice);
             Engine.gameReference.Components.Add(dev);
-            dev.DeviceSelected += (s, e) => TestDevice();
+            dev.DeviceSelected += (s, e) => OnDeviceSelected();
             dev.DeviceSelectorCanceled += (s, e) => e.Response = SaveDeviceEventResponse.Silent;
             dev.DeviceDisconnected += (s, e) => e.Response = SaveDeviceEventResponse.Silent;
 
@@ -329,7 +329,7 @@ namespace TestOverheadGame.Screens
         /// <summary>
         /// Save that high score
         /// </summary>
-        private void SaveHighScore2()
+        private void SaveNewHighScore()
         {
 
             // Finds the insert position the same way checkForNewHighScore does, so the name lands
@@ -348,7 +348,7 @@ namespace TestOverheadGame.Screens
 
             if (index > -1)
             {
-                indexToResolvePlayerNamer = index;
+                newHighScoreIndex = index;
 
                 // Add in the new one, shifting the ones after it.
                 for (int i = highScoreData.Count - 1; i > index; i--)
@@ -359,7 +359,7 @@ namespace TestOverheadGame.Screens
                     highScoreData.Difficulty[i] = highScoreData.Difficulty[i - 1];
                     highScoreData.GameMode[i] = highScoreData.GameMode[i - 1];
                 }
-                highScoreData.PlayerName[index] = retval;
+                highScoreData.PlayerName[index] = enteredName;
                 highScoreData.Score[index] = score;
                 // The stored level is one more than currentLevel, so a currentLevel of 0 is saved
                 // as level 1.
@@ -377,18 +377,18 @@ namespace TestOverheadGame.Screens
         private void nameEnteredFromGuide(IAsyncResult result)
         {
             
-            retval = Guide.EndShowKeyboardInput(result);
+            enteredName = Guide.EndShowKeyboardInput(result);
 
             try
             {
                 // EndShowKeyboardInput returns null when the player cancels the prompt, and in
                 // that case nothing is recorded.
-                if (retval != null)
+                if (enteredName != null)
                 {
-                    SaveHighScore2();
+                    SaveNewHighScore();
                     displayNewHighScores();
 
-                    indexToResolvePlayerNamer = -1;
+                    newHighScoreIndex = -1;
                 }
             }
             catch (System.Exception e)
@@ -422,9 +422,9 @@ namespace TestOverheadGame.Screens
 
                 // The line is centred using the width measured with defaultFont2, the font it is
                 // drawn with.
-                GameTextBlue sfont = new GameTextBlue((int)(Engine.VirtualResolution.X / 2) - (int)defaultFont2.MeasureString(nextScore).X / 2, 300 + i * 60, nextScore,
+                GameTextBlue scoreLine = new GameTextBlue((int)(Engine.VirtualResolution.X / 2) - (int)defaultFont2.MeasureString(nextScore).X / 2, 300 + i * 60, nextScore,
                     defaultFont2, this);
-                sfont.DrawOrder = 1000;
+                scoreLine.DrawOrder = 1000;
             }
             backgroundSprite.DrawOrder = 100;
         }
@@ -433,7 +433,7 @@ namespace TestOverheadGame.Screens
         /// Called when a storage device is selected. It works only when the screen at index 1 has a
         /// name that starts with "Game Over" or "highScore".
         /// </summary>
-        private void TestDevice()
+        private void OnDeviceSelected()
         {
             string buffer = "";
 
