@@ -297,8 +297,8 @@ namespace TestOverheadGame
 
                                 //safety remove the 2 screens for basic level screens which are the
                                 //hud and the actual computer AI game
-                                //the 2nd level screen generated
-                                Screen screenAtLastIndexSec = Innovation.Engine.ScreenCollection.ElementAt(Innovation.Engine.ScreenCollection.Count - 4);
+                                //the old level screen
+                                Screen oldLevelScreen = Innovation.Engine.ScreenCollection.ElementAt(Innovation.Engine.ScreenCollection.Count - 4);
 
                                 // Arguments are evaluated left to right: the name uses the old
                                 // levelNum, Score gets old+1, and ++levelNum passes old+1 while
@@ -307,16 +307,16 @@ namespace TestOverheadGame
                                 // step moves oldLevel, at Count-4, to the end.
                                 Innovation.Engine.ScreenCollection.Remove(Innovation.Engine.ScreenCollection.ElementAt(Innovation.Engine.ScreenCollection.Count - 4));
 
-                                Innovation.Engine.ScreenCollection.Add(screenAtLastIndexSec);
+                                Innovation.Engine.ScreenCollection.Add(oldLevelScreen);
 
-                                //the 1st level screen generated
-                                Screen screenAtLastIndex = Innovation.Engine.ScreenCollection.ElementAt(Innovation.Engine.ScreenCollection.Count - 4);
+                                //the old HUD screen
+                                Screen oldHudScreen = Innovation.Engine.ScreenCollection.ElementAt(Innovation.Engine.ScreenCollection.Count - 4);
 
                                 // Now oldHUD is at Count-4. Moving it gives [newLevel, newHUD,
                                 // oldLevel, oldHUD], so the old pair ends on top of the new one.
                                 Innovation.Engine.ScreenCollection.Remove(Innovation.Engine.ScreenCollection.ElementAt(Innovation.Engine.ScreenCollection.Count - 4));
 
-                                Innovation.Engine.ScreenCollection.Add(screenAtLastIndex);
+                                Innovation.Engine.ScreenCollection.Add(oldHudScreen);
 
                                 // Disabled so the old pair stops acting while it stays in the
                                 // collection.
@@ -385,22 +385,22 @@ namespace TestOverheadGame
             //change the screen
             new Screens.GameOverScreen("Game Over", "Game Over", true, "Content/sound/music/Press_Start", score.getScore(), levelNum, gameGrid.getGameMode().ToString(), gameGrid.LevelRule.Difficulty);
 
-            //remove the game over screen from its level screen position
-            Screen screenAtLastIndex = Innovation.Engine.ScreenCollection.ElementAt(Innovation.Engine.ScreenCollection.Count - 3);
+            //the level screen
+            Screen levelScreen = Innovation.Engine.ScreenCollection.ElementAt(Innovation.Engine.ScreenCollection.Count - 3);
 
             // The game over screen adds one screen, giving [level, HUD, gameOver]. Moving the
             // screen at Count-3 to the end gives [HUD, gameOver, level].
             Innovation.Engine.ScreenCollection.Remove(Innovation.Engine.ScreenCollection.ElementAt(Innovation.Engine.ScreenCollection.Count - 3));
 
-            Innovation.Engine.ScreenCollection.Add(screenAtLastIndex);
+            Innovation.Engine.ScreenCollection.Add(levelScreen);
 
-            //remove the level screen position from its level screen position
-            Screen screenAtLastIndexSec = Innovation.Engine.ScreenCollection.ElementAt(Innovation.Engine.ScreenCollection.Count - 3);
+            //the level's HUD screen
+            Screen hudScreen = Innovation.Engine.ScreenCollection.ElementAt(Innovation.Engine.ScreenCollection.Count - 3);
 
             // Moving the screen at Count-3 again gives [gameOver, level, HUD].
             Innovation.Engine.ScreenCollection.Remove(Innovation.Engine.ScreenCollection.ElementAt(Innovation.Engine.ScreenCollection.Count - 3));
 
-            Innovation.Engine.ScreenCollection.Add(screenAtLastIndexSec);
+            Innovation.Engine.ScreenCollection.Add(hudScreen);
 
             testOverheadGameHUD.Disable();
 

@@ -29,7 +29,7 @@ namespace TestOverheadGame.Screens
         /// <summary>
         /// Disable only sets this flag; the real base.Disable runs after the fade-out finishes.
         /// </summary>
-        private bool disbaleTriggered;
+        private bool disableTriggered;
 
         private KeyboardDevice keyboard = Engine.Services.GetService<KeyboardDevice>();
         private GamepadDevice[] gamePad = Engine.Services.GetService<GamepadDevice[]>();
@@ -68,7 +68,7 @@ namespace TestOverheadGame.Screens
         public override void Disable()
         {
      
-            disbaleTriggered = true;
+            disableTriggered = true;
         }
         
         public override void Update()
@@ -81,13 +81,13 @@ namespace TestOverheadGame.Screens
             }
             // Fades in until TransitionPosition reaches 0.25 and holds there, so the message does
             // not hide fully until dismissed.
-            if ((TransitionPosition > 0.25) && !disbaleTriggered)
+            if ((TransitionPosition > 0.25) && !disableTriggered)
             {
                 updateTransition(Engine.GameTime, TransitionOnTime, -1);
             }
             else
             {
-                if (disbaleTriggered)
+                if (disableTriggered)
                 {
                     // Calls base.Disable only after the fade-out ends, then opens game over if
                     // this was the last life.
@@ -119,13 +119,13 @@ namespace TestOverheadGame.Screens
             new GameOverScreen("Game Over", "Game Over", true, "Content/sound/music/Press_Start", score, levelNum, gameMode, diff);
 
             // Assumes at least three screens are open; the index math breaks if fewer.
-            Screen dd = Engine.ScreenCollection.ElementAt(Engine.ScreenCollection.Count - 3);
+            Screen levelScreen = Engine.ScreenCollection.ElementAt(Engine.ScreenCollection.Count - 3);
             Engine.ScreenCollection.Remove(Engine.ScreenCollection.ElementAt(Engine.ScreenCollection.Count - 3));
-            Engine.ScreenCollection.Add(dd); 
+            Engine.ScreenCollection.Add(levelScreen); 
 
-            Screen ff = Engine.ScreenCollection.ElementAt(Engine.ScreenCollection.Count - 3);
+            Screen hudScreen = Engine.ScreenCollection.ElementAt(Engine.ScreenCollection.Count - 3);
             Engine.ScreenCollection.Remove(Engine.ScreenCollection.ElementAt(Engine.ScreenCollection.Count - 3));
-            Engine.ScreenCollection.Add(ff);
+            Engine.ScreenCollection.Add(hudScreen);
 
             // Both cast and disable work on whichever screens end up in the last two places after
             // the moves, so the second from the end must be a LevelScreen.
