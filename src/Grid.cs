@@ -89,8 +89,8 @@ namespace TestOverheadGame
 
         //Create the Grid
  
-        public Grid(int cellCountIn, float borderWidthIn, LevelRule levelRuleIn, Texture2D spriteFileName, Screen parent)
-            : base(0, 0, spriteFileName, parent)
+        public Grid(int cellCountIn, float borderWidthIn, LevelRule levelRuleIn, Texture2D texture, Screen parent)
+            : base(0, 0, texture, parent)
         {
             screenParent = parent;
             
@@ -274,12 +274,12 @@ namespace TestOverheadGame
             int randIntX = (int)(random.NextDouble() * 6);
             int randIntY = (int)(random.NextDouble() * 6);
             Vector2 initPos2 = calculateGridPointCenterForNumbers(randIntX, randIntY);
-            String cellIt = "";
+            String guaranteedCell = "";
 
             //Makes a random one of the level levelRules's generic type.
             if (levelRule.GameMode.Equals(GameModes.Multiples) || levelRule.GameMode.Equals(GameModes.Factors))
             {
-                cellIt = levelRule.NumberToMatch.ToString();
+                guaranteedCell = levelRule.NumberToMatch.ToString();
 
 
             }
@@ -287,14 +287,14 @@ namespace TestOverheadGame
             {
 
                 // The Primes cell is "2", the smallest prime.
-                cellIt = "2";
+                guaranteedCell = "2";
             }
             else if (levelRule.GameMode.Equals(GameModes.Equality))
             {
                 if (levelRule.Difficulty + 1 > 2)
-                    cellIt = String.Concat(0, "\n +\n", levelRule.NumberToMatch.ToString());
+                    guaranteedCell = String.Concat(0, "\n +\n", levelRule.NumberToMatch.ToString());
                 else
-                    cellIt = String.Concat(0, " + ", levelRule.NumberToMatch.ToString());
+                    guaranteedCell = String.Concat(0, " + ", levelRule.NumberToMatch.ToString());
             }
             else if (levelRule.GameMode.Equals(GameModes.Inequality))
             {
@@ -302,19 +302,19 @@ namespace TestOverheadGame
                 // passes the rule; below that it shows "-" and gives 1 - N, which also differs
                 // from N unless N is 0.
                 if (levelRule.Difficulty + 1 > 2)
-                    cellIt = String.Concat(1, "\n +\n", levelRule.NumberToMatch.ToString());
+                    guaranteedCell = String.Concat(1, "\n +\n", levelRule.NumberToMatch.ToString());
                 else
-                    cellIt = String.Concat(1, " - ", levelRule.NumberToMatch.ToString());
+                    guaranteedCell = String.Concat(1, " - ", levelRule.NumberToMatch.ToString());
             }
 
-            Vector2 initPos2WidthXY = font.MeasureString(cellIt);
+            Vector2 initPos2WidthXY = font.MeasureString(guaranteedCell);
 
             // Text is cleared before it is set, so the old string cannot linger if the setter
             // skips an unchanged value.
             gridValues[randIntX, randIntY].Text = "";
             gridValues[randIntX, randIntY].X = (int)initPos2.X - (int)initPos2WidthXY.X / 2;
             gridValues[randIntX, randIntY].Y = (int)initPos2.Y;
-            gridValues[randIntX, randIntY].Text = cellIt;
+            gridValues[randIntX, randIntY].Text = guaranteedCell;
             gridValues[randIntX, randIntY].Parent = screenParent;
 
 

@@ -61,8 +61,8 @@ namespace TestOverheadGame
             {
                 // For example, with CellLength 60 and BorderWidth 4 the step is 6.4 pixels, so a
                 // cell is crossed in 10 calls.
-                float movePerSec = MathHelper.Lerp(0, grid.CellLength + grid.BorderWidth, 0.1f);
-                this.posX += (dir * movePerSec);
+                float moveStep = MathHelper.Lerp(0, grid.CellLength + grid.BorderWidth, 0.1f);
+                this.posX += (dir * moveStep);
                 // The comparison is done at one decimal place so that float drift in the steps
                 // still matches the target position.
                 if (Math.Round(this.posX, 1) == 
@@ -90,8 +90,8 @@ namespace TestOverheadGame
             if ((positionOnGrid.Y > 0 && dir < 0) ||
                 (positionOnGrid.Y < grid.CellCount - 1 && dir > 0))
             {
-                float movePerSec = MathHelper.Lerp(0, grid.CellLength + grid.BorderWidth, 0.1f);
-                this.posY += (dir * movePerSec);
+                float moveStep = MathHelper.Lerp(0, grid.CellLength + grid.BorderWidth, 0.1f);
+                this.posY += (dir * moveStep);
                 if (Math.Round(this.posY, 1) ==
                         Math.Round(grid.calculateGridPointCenter((int)positionOnGrid.X,
                         (int)positionOnGrid.Y + 1).Y - this.Height/2f, 1))

@@ -21,7 +21,7 @@ namespace TestOverheadGame
         /// </summary>
         private PlayerMunchCallBack playerMunchLevelCallback;
         /// <summary>
-        /// Munch animation timer: set to 1 on a munch and drained to 0 over timeBetweenSpawns, so
+        /// Munch animation timer: set to 1 on a munch and drained to 0 over munchAnimationTime, so
         /// one munch runs about 75 ms.
         /// </summary>
         private float transitionPosition = 0;
@@ -49,13 +49,13 @@ namespace TestOverheadGame
         /// With 1/60 s frames, each tick drains about 0.22 of transitionPosition, so a munch lasts
         /// roughly four frames.
         /// </summary>
-        private TimeSpan timeBetweenSpawns = TimeSpan.FromSeconds( 0.075);
+        private TimeSpan munchAnimationTime = TimeSpan.FromSeconds( 0.075);
 
         /// <summary>
         /// At 1 ms per full drain, any normal frame empties the button-push timer, so input is
         /// rarely held back for more than one tick.
         /// </summary>
-        private TimeSpan timeBetweenSpawnsButtonPush = TimeSpan.FromSeconds(0.001);
+        private TimeSpan timeBetweenButtonPushes = TimeSpan.FromSeconds(0.001);
         private float transitionPositionButtonPush = 1;
 
         private SoundEffect munchGoodSoundEffect;
@@ -165,7 +165,7 @@ namespace TestOverheadGame
         /// </summary>
         private bool lastButtonPushTimeCheck()
         {
-            return updateTransitionButtonPush(Engine.GameTime, timeBetweenSpawnsButtonPush);
+            return updateTransitionButtonPush(Engine.GameTime, timeBetweenButtonPushes);
         }
         private void handleInput()
         {
@@ -241,7 +241,7 @@ namespace TestOverheadGame
             }
 
             //limit how quickly player's looks can transition
-            if (updateTransition(Engine.GameTime, timeBetweenSpawns) && !Engine.ScreenCollection.Contains("LoseLifeInfoScreen"))
+            if (updateTransition(Engine.GameTime, munchAnimationTime) && !Engine.ScreenCollection.Contains("LoseLifeInfoScreen"))
             {
                 // Bands overlap and are tested top-down, so 0.8 to 1 takes the first branch and
                 // the 0.6 to 0.9 branch only covers 0.6 to 0.8.

@@ -14,10 +14,10 @@ namespace TestOverheadGame.Misc
         /// </summary>
         /// <param name="x">The x position where to draw this level background.</param>
         /// <param name="y">The y position where to draw this level background.</param>
-        /// <param name="filename">The filepath to the texture.</param>
+        /// <param name="texture">The texture.</param>
         /// <param name="parent">The screen reference.</param>
-        public LevelBackground(int x, int y, Texture2D filename, Screen parent)
-            : base(x, y, filename, parent)
+        public LevelBackground(int x, int y, Texture2D texture, Screen parent)
+            : base(x, y, texture, parent)
         {
             //set the x position
             X = 0;

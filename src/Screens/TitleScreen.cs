@@ -21,8 +21,8 @@ namespace TestOverheadGame.Screens
         //the buy sprite that appears when in trial mode
         private Sprite buySprite;
 
-        //test menu entry to test the component
-        private MenuEntry testMenuEntry1;
+        //the "Push A To Start" entry
+        private MenuEntry startMenuEntry;
 
         //the time it takes to complete the transition
         private TimeSpan TimeReady = TimeSpan.FromSeconds(1);
@@ -46,7 +46,7 @@ namespace TestOverheadGame.Screens
 
             // This entry is index 0. The selectedEntry == 0 branch in handleInput is empty, so
             // this screen starts nothing for it.
-            testMenuEntry1 = new MenuEntry("Push A To Start", MenuEntry.ToggleTypes.NoToggle, new Vector2(770, 610), TOGGlobalGameState.toggleChangeSFX, TOGGlobalGameState.buttonClickSFX, this);
+            startMenuEntry = new MenuEntry("Push A To Start", MenuEntry.ToggleTypes.NoToggle, new Vector2(770, 610), TOGGlobalGameState.toggleChangeSFX, TOGGlobalGameState.buttonClickSFX, this);
 
             new MenuEntry("How To Play", MenuEntry.ToggleTypes.NoToggle, new Vector2(810, 690), TOGGlobalGameState.toggleChangeSFX, TOGGlobalGameState.buttonClickSFX, this);            
             
@@ -86,7 +86,7 @@ namespace TestOverheadGame.Screens
         }
 
         /// <summary>
-        /// Demonstrates how to handle input for the test screen.
+        /// Opens How To Play or Credits for the chosen entry.
         /// </summary>
         public override void handleInput()
         {

@@ -95,8 +95,8 @@ namespace TestOverheadGame.Entities.Enemies
             if ((positionOnGrid.X > -1 && dir < 0) ||
                 (positionOnGrid.X < grid.CellCount && dir > 0))
             {
-                float movePerSec = MathHelper.Lerp(0, grid.CellLength + grid.BorderWidth, 0.1f);
-                this.posX += (dir * movePerSec);
+                float moveStep = MathHelper.Lerp(0, grid.CellLength + grid.BorderWidth, 0.1f);
+                this.posX += (dir * moveStep);
                 if (Math.Round(this.posX, 1) ==
                         Math.Round(grid.calculateGridPointCenter((int)positionOnGrid.X + 1,
                             (int)positionOnGrid.Y).X - this.Width / 2f, 1))
@@ -121,8 +121,8 @@ namespace TestOverheadGame.Entities.Enemies
             if ((positionOnGrid.Y > -1 && dir < 0) ||
                 (positionOnGrid.Y < grid.CellCount && dir > 0))
             {
-                float movePerSec = MathHelper.Lerp(0, grid.CellLength + grid.BorderWidth, 0.1f);
-                this.posY += (dir * movePerSec);
+                float moveStep = MathHelper.Lerp(0, grid.CellLength + grid.BorderWidth, 0.1f);
+                this.posY += (dir * moveStep);
                 if (Math.Round(this.posY, 1) ==
                         Math.Round(grid.calculateGridPointCenter((int)positionOnGrid.X,
                             (int)positionOnGrid.Y + 1).Y - this.Height / 2f, 1))
