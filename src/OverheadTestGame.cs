@@ -69,7 +69,7 @@ namespace TestOverheadGame
             // This first pause screen only shows "Loading" while music loads, then it is disabled
             // and taken out.
             MyPauseScreen pauseScr = new MyPauseScreen("", "Loading");
-            Misc.TOGGlobalGameState.loadAllMusic();
+            Misc.TOGGlobalGameState.loadAllContent();
 
             pauseScr.Disable();
             Engine.ScreenCollection.Remove("pauseScreen");

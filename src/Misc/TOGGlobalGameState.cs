@@ -12,7 +12,7 @@ namespace TestOverheadGame.Misc
 {
     /// <summary>
     /// Global music, sounds, fonts, textures and screen references shared by every screen.
-    /// loadAllMusic must run before any of them is used.
+    /// loadAllContent must run before any of them is used.
     /// </summary>
     public static class TOGGlobalGameState
     {
@@ -67,7 +67,7 @@ namespace TestOverheadGame.Misc
         static public EnemySpawner enemySpawner;
 
         /// <summary>
-        /// A 7 by 7 array of text cells for the number grid, filled by loadAllMusic.
+        /// A 7 by 7 array of text cells for the number grid, filled by loadAllContent.
         /// </summary>
         static public GameText[,] gridValues = new GameText[7,7];
 
@@ -77,8 +77,8 @@ namespace TestOverheadGame.Misc
         // Music methods
         //=======================================================
 
-        // Loads in all of the music
-        static public void loadAllMusic()
+        // Loads all of the music, sounds, fonts, sprite sheets and textures
+        static public void loadAllContent()
         {
             gameSong = Engine.Content.Load<Song>("Content/sound/music/rinseRepeat");
             creditsSong = Engine.Content.Load<Song>("Content/sound/music/Press_Start_Credits");
@@ -124,7 +124,7 @@ namespace TestOverheadGame.Misc
         // Switches the current song to the pause song
         static public void setPauseSong()
         {
-            // pauseSong is never loaded in loadAllMusic, so currentSong here is whatever has been
+            // pauseSong is never loaded in loadAllContent, so currentSong here is whatever has been
             // assigned to it elsewhere.
             currentSong = pauseSong;
         }
