@@ -25,7 +25,7 @@ namespace TestOverheadGame.Entities.EnemyEntities
         public enum EnemyRandomFrames { n1, n2, n3, n4, n5, n6, r1, r2, r3, r4, r5, r6}
 
         TimeSpan timeAnimation = TimeSpan.FromSeconds(0.5f);
-        Single transitionPosition2 = 1;
+        Single animationPosition = 1;
         bool playAnimation = true;
 
         String lookDir = "right";
@@ -150,10 +150,10 @@ namespace TestOverheadGame.Entities.EnemyEntities
             }
  
             // The animation timer runs on its own 0.5 s cycle, apart from the movement timer.
-            if(!updateTransition2(Engine.GameTime, timeAnimation))
+            if(!updateAnimation(Engine.GameTime, timeAnimation))
             {
 
-                transitionPosition2 = 1;
+                animationPosition = 1;
             }
 
             if (moveList.Count > 0)
@@ -201,7 +201,7 @@ namespace TestOverheadGame.Entities.EnemyEntities
         }
 
         /// <summary>
-        /// Maps the falling transitionPosition2, from 1 to 0, onto six frames, about one sixth
+        /// Maps the falling animationPosition, from 1 to 0, onto six frames, about one sixth
         /// each. Example: 0.6 gives frame 2 facing right or 8 facing left.
         /// </summary>
         private int whichFrameToPlay(String leftOrRight)
@@ -210,48 +210,48 @@ namespace TestOverheadGame.Entities.EnemyEntities
 
             if (leftOrRight.Equals("right"))
             {
-                if (transitionPosition2 <= 1.00f && transitionPosition2 > 0.83)
+                if (animationPosition <= 1.00f && animationPosition > 0.83)
                     return (int)EnemyRandomFrames.n1;
 
-                if (transitionPosition2 <= 0.83 && transitionPosition2 > 0.67)
+                if (animationPosition <= 0.83 && animationPosition > 0.67)
                     return (int)EnemyRandomFrames.n2;
 
-                if (transitionPosition2 <= 0.67 && transitionPosition2 > 0.50f)
+                if (animationPosition <= 0.67 && animationPosition > 0.50f)
                     return (int)EnemyRandomFrames.n3;
 
-                if (transitionPosition2 <= 0.5f && transitionPosition2 > 0.33)
+                if (animationPosition <= 0.5f && animationPosition > 0.33)
                     return (int)EnemyRandomFrames.n4;
 
-                if (transitionPosition2 <= 0.33 && transitionPosition2 > 0.17)
+                if (animationPosition <= 0.33 && animationPosition > 0.17)
                     return (int)EnemyRandomFrames.n5;
 
-                if (transitionPosition2 <= 0.17 && transitionPosition2 > 0.00f)
+                if (animationPosition <= 0.17 && animationPosition > 0.00f)
                     return (int)EnemyRandomFrames.n6;
 
-                if (transitionPosition2 <= 0.00f)
+                if (animationPosition <= 0.00f)
                     return (int)EnemyRandomFrames.n6;
             }
             else if(leftOrRight.Equals("left"))
             {
-                if (transitionPosition2 <= 1.00f && transitionPosition2 > 0.83)
+                if (animationPosition <= 1.00f && animationPosition > 0.83)
                     return (int)EnemyRandomFrames.r1;
 
-                if (transitionPosition2 <= 0.83 && transitionPosition2 > 0.67)
+                if (animationPosition <= 0.83 && animationPosition > 0.67)
                     return (int)EnemyRandomFrames.r2;
 
-                if (transitionPosition2 <= 0.67 && transitionPosition2 > 0.50f)
+                if (animationPosition <= 0.67 && animationPosition > 0.50f)
                     return (int)EnemyRandomFrames.r3;
 
-                if (transitionPosition2 <= 0.5f && transitionPosition2 > 0.33)
+                if (animationPosition <= 0.5f && animationPosition > 0.33)
                     return (int)EnemyRandomFrames.r4;
 
-                if (transitionPosition2 <= 0.33 && transitionPosition2 > 0.17)
+                if (animationPosition <= 0.33 && animationPosition > 0.17)
                     return (int)EnemyRandomFrames.r5;
 
-                if (transitionPosition2 <= 0.17 && transitionPosition2 > 0.00f)
+                if (animationPosition <= 0.17 && animationPosition > 0.00f)
                     return (int)EnemyRandomFrames.r6;
 
-                if (transitionPosition2 <= 0.00f)
+                if (animationPosition <= 0.00f)
                     return (int)EnemyRandomFrames.r6;
             }
 
@@ -276,10 +276,10 @@ namespace TestOverheadGame.Entities.EnemyEntities
         }
 
         /// <summary>
-        /// Counts transitionPosition2 down by the elapsed fraction of time. It returns false once
+        /// Counts animationPosition down by the elapsed fraction of time. It returns false once
         /// the value reaches 0, leaving it clamped at 0 so the caller can reset it to 1.
         /// </summary>
-        protected bool updateTransition2(GameTime gameTime, TimeSpan time)
+        protected bool updateAnimation(GameTime gameTime, TimeSpan time)
         {
             Single transitionDelta;
 
@@ -292,11 +292,11 @@ namespace TestOverheadGame.Entities.EnemyEntities
             else
                 transitionDelta = (Single)(gameTime.ElapsedGameTime.TotalMilliseconds / time.TotalMilliseconds);
 
-            transitionPosition2 -= transitionDelta;
+            animationPosition -= transitionDelta;
 
-            if (transitionPosition2 <= 0)
+            if (animationPosition <= 0)
             {
-                transitionPosition2 = MathHelper.Clamp(transitionPosition2, 0f, 1f);
+                animationPosition = MathHelper.Clamp(animationPosition, 0f, 1f);
                 // A transition is no longer taking place.
                 playAnimation = !playAnimation;
                 return false;

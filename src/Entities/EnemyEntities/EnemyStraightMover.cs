@@ -39,7 +39,7 @@ namespace TestOverheadGame.Entities.EnemyEntities
         /// <summary>
         /// This transition is used for the animation of the straight mover enemy.
         /// </summary>
-        private float transitionPosition2 = 1f;
+        private float animationPosition = 1f;
 
         /// <summary>
         /// Constructor for the EnemyStraightMover class.
@@ -119,9 +119,9 @@ namespace TestOverheadGame.Entities.EnemyEntities
             {
                 // The animation timer counts down over 0.35 s and wraps to 1, so the walk frames
                 // cycle for as long as moves are queued.
-                if (!updateTransition2(Engine.GameTime, this.timeAnimation))
+                if (!updateAnimation(Engine.GameTime, this.timeAnimation))
                 {
-                    this.transitionPosition2 = 1;
+                    this.animationPosition = 1;
                 }
 
                 // Only the first queued move is acted on per update. Up and Down keep the last
@@ -195,10 +195,10 @@ namespace TestOverheadGame.Entities.EnemyEntities
         /// <returns>Returns the frame to play.</returns>
         private int whichFrameToPlay(string leftOrRight)
         {
-            // Bands of transitionPosition2: (0.67, 1] gives frame 3, (0.33, 0.67] gives frame 2,
+            // Bands of animationPosition: (0.67, 1] gives frame 3, (0.33, 0.67] gives frame 2,
             // and [0, 0.33] gives frame 3 again, so one cycle shows 3, 2, 3. Frame 1 is returned
             // only for values outside [0, 1].
-            if(this.transitionPosition2 <= 1 && this.transitionPosition2 > .67)
+            if(this.animationPosition <= 1 && this.animationPosition > .67)
             {
                 if (leftOrRight.Equals("right"))
                 {
@@ -213,7 +213,7 @@ namespace TestOverheadGame.Entities.EnemyEntities
                 }
             }
 
-            else if(this.transitionPosition2 <= .67 && this.transitionPosition2 > .33)
+            else if(this.animationPosition <= .67 && this.animationPosition > .33)
             {
                 if (leftOrRight.Equals("right"))
                 {
@@ -228,7 +228,7 @@ namespace TestOverheadGame.Entities.EnemyEntities
                 }
             }
 
-            else if(this.transitionPosition2 <= .33 && this.transitionPosition2 >= 0)
+            else if(this.animationPosition <= .33 && this.animationPosition >= 0)
             {
                 if (leftOrRight.Equals("right"))
                 {
@@ -278,12 +278,12 @@ namespace TestOverheadGame.Entities.EnemyEntities
         }
 
         /// <summary>
-        /// Helper for updating the exit screen transition position using a timespan.
+        /// Helper for updating the animation position using a timespan.
         /// </summary>
         /// <param name="gameTime">A snapshot of the game timing state.</param>
         /// <param name="time">The amount of time the transition takes.</param>
         /// <returns></returns>
-        protected bool updateTransition2(GameTime gameTime, TimeSpan time)
+        protected bool updateAnimation(GameTime gameTime, TimeSpan time)
         {
             //how much to move in that passed in amount of time
             float transitionDelta;
@@ -297,14 +297,14 @@ namespace TestOverheadGame.Entities.EnemyEntities
                 transitionDelta = (float)(gameTime.ElapsedGameTime.TotalMilliseconds / time.TotalMilliseconds);
 
             //subtract  the transition delta
-            transitionPosition2 -= transitionDelta;
+            animationPosition -= transitionDelta;
 
             //if the transition position is less than or equal to 0
-            if (transitionPosition2 <= 0)
+            if (animationPosition <= 0)
             {
                 // Clamped to 0 because a long frame can overshoot below zero. Update then resets
                 // the value to 1 for the next cycle.
-                transitionPosition2 = MathHelper.Clamp(transitionPosition2, 0, 1);
+                animationPosition = MathHelper.Clamp(animationPosition, 0, 1);
 
                 //the transition is over so return false
                 return false;
